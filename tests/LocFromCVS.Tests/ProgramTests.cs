@@ -44,7 +44,7 @@ namespace LocFromCVS.Tests
             }
         }
 
-        void WriteSheet(string _name, string _text)
+        void WriteFile(string _name, string _text)
         {
             System.IO.File.WriteAllText(System.IO.Path.Combine(folder, _name), _text);
         }
@@ -57,11 +57,11 @@ namespace LocFromCVS.Tests
         [Fact]
         public void ConvertsNamedSheetIntoOneFilePerSourceFileAndLanguage()
         {
-            WriteSheet("sheet.csv", Header
+            WriteFile("sheet.csv", Header
                 + "menu,new_game,Новая игра,New game,\n"
                 + "hud,gold,Золото,\"Gold, coins\",\"a, b\"\n"
                 + "menu,exit,Выход,Exit,quit\n");
-            WriteSheet("language/english/menu.json", new string('x', 500));
+            WriteFile("language/english/menu.json", new string('x', 500));
 
             string output = Run("sheet.csv");
 
@@ -88,7 +88,7 @@ namespace LocFromCVS.Tests
         [Fact]
         public void ConvertsDefaultSheetWithoutArgument()
         {
-            WriteSheet("Language Kit - Loc.csv", Header + "menu,new_game,Новая игра,New game,\n");
+            WriteFile("Language Kit - Loc.csv", Header + "menu,new_game,Новая игра,New game,\n");
 
             string output = Run();
 
@@ -100,7 +100,7 @@ namespace LocFromCVS.Tests
         [Fact]
         public void EmptySheetReportsErrorAndWritesNoFile()
         {
-            WriteSheet("empty.csv", "");
+            WriteFile("empty.csv", "");
 
             string output = Run("empty.csv");
 
@@ -112,7 +112,7 @@ namespace LocFromCVS.Tests
         [Fact]
         public void CrlfLineEndsKeepEmptyAndTrimmedValues()
         {
-            WriteSheet("sheet.csv", Header.Replace("\n", "\r\n")
+            WriteFile("sheet.csv", Header.Replace("\n", "\r\n")
                 + "menu,new_game,Новая игра,New game,\r\n"
                 + "menu,gold,Золото,Gold,\"a, b\"\r\n");
 
