@@ -28,8 +28,9 @@ namespace LocFromCVS
             }
 
             langFile.data += "\n";
-            // Text and sid are inserted as-is, with no JSON escaping.
-            langFile.data += "  { \"sid\":\"" + _sid + "\", \"text\": \"" + _value + "\"";
+            // Text, sid and each value are JSON-escaped, so a backslash or a carriage return stays
+            // valid JSON.
+            langFile.data += "  { \"sid\":\"" + Escape(_sid) + "\", \"text\": \"" + Escape(_value) + "\"";
             // A lone "\r" is what remains of an empty last column on a CRLF line, so it counts as
             // no values.
             if ((_commands != "") && (_commands != "\r"))
@@ -48,7 +49,7 @@ namespace LocFromCVS
                     isFirst = false;
 
                     string token = _value2.Trim();
-                    langFile.data += "\"" + token + "\"";
+                    langFile.data += "\"" + Escape(token) + "\"";
                 }
 
                 langFile.data += "]";
@@ -68,7 +69,7 @@ namespace LocFromCVS
                 if (System.IO.File.Exists(savepath))
                     System.IO.File.Delete(savepath);
 
-                System.IO.StreamWriter file = new System.IO.StreamWriter(System.IO.File.OpenWrite(savepath));
+                using System.IO.StreamWriter file = new System.IO.StreamWriter(System.IO.File.OpenWrite(savepath));
 
                 file.Write("{\n");
                 file.Write("  \"tokens\": [");
@@ -76,6 +77,11 @@ namespace LocFromCVS
                 file.Write("\n] }");
                 file.Flush();
             }
+        }
+
+        static string Escape(string _text)
+        {
+            return System.Text.Json.JsonEncodedText.Encode(_text, System.Text.Encodings.Web.JavaScriptEncoder.UnsafeRelaxedJsonEscaping).ToString();
         }
 
         Dictionary<string, LangFile> dictFiles = new Dictionary<string, LangFile>();

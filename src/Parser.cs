@@ -10,7 +10,7 @@ namespace LocFromCVS
 
         public bool ReadFile(string _fileName)
         {
-            string fileText = System.IO.File.ReadAllText(_fileName);
+            string fileText = System.IO.File.Exists(_fileName) ? System.IO.File.ReadAllText(_fileName) : "";
             if (fileText != "")
             {
                 fileData = fileText.ToCharArray();
@@ -72,9 +72,9 @@ namespace LocFromCVS
                 }
 
             } while (pos < fileData.Length);
-            // Reaching the end without a delimiter discards the partial field, so the last field
-            // needs a trailing newline or comma.
-            return "";
+            // Reaching the end without a delimiter returns the last field, so the last row needs no
+            // trailing newline.
+            return buffer;
         }
 
         public bool IsEOF() { return (fileData == null) || (pos >= fileData.Length); }

@@ -110,17 +110,21 @@ namespace LocFromCVS.Tests
         }
 
         [Fact]
-        public void CrlfLineEndsKeepEmptyAndTrimmedValues()
+        public void CrlfSheetWithoutLastLineEndKeepsValuesAndEscapesText()
         {
             WriteFile("sheet.csv", Header.Replace("\n", "\r\n")
                 + "menu,new_game,Новая игра,New game,\r\n"
-                + "menu,gold,Золото,Gold,\"a, b\"\r\n");
+                + "menu,path,Путь,\"Line 1\r\nC:\\Games\",\r\n"
+                + "menu,gold,Золото,Gold,\"a, b\"\r\n"
+                + "menu,exit,Выход,Exit,quit");
 
             Run("sheet.csv");
 
             Assert.Equal("{\n  \"tokens\": [\n"
                 + "  { \"sid\":\"new_game\", \"text\": \"New game\" },\n"
-                + "  { \"sid\":\"gold\", \"text\": \"Gold\", \"values\": [ \"a\", \"b\"] }\n] }",
+                + "  { \"sid\":\"path\", \"text\": \"Line 1\\rC:\\\\Games\" },\n"
+                + "  { \"sid\":\"gold\", \"text\": \"Gold\", \"values\": [ \"a\", \"b\"] },\n"
+                + "  { \"sid\":\"exit\", \"text\": \"Exit\", \"values\": [ \"quit\"] }\n] }",
                 ReadOutput("english", "menu"));
         }
     }
