@@ -1,4 +1,3 @@
-using LocFromCVS;
 using System;
 using System.Collections.Generic;
 

@@ -1,5 +1,4 @@
 using System.IO;
-using static System.Net.Mime.MediaTypeNames;
 
 namespace LocFromCVS
 {
