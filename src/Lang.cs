@@ -7,16 +7,14 @@ namespace LocFromCVS
     {
         public void Push(string _file, string _sid, string _value, string _commands)
         {
-            string file = _file;
-
             LangFile langFile;
 
             // One LangFile per source file name; rows for the same file append to it in input
             // order.
-            if (!dictFiles.TryGetValue(file, out langFile))
+            if (!dictFiles.TryGetValue(_file, out langFile))
             {
                 langFile = new LangFile();
-                dictFiles[file] = langFile;
+                dictFiles[_file] = langFile;
             }
 
             // Separator goes before every token except the first, so the array has no trailing

@@ -37,7 +37,7 @@ namespace LocFromCVS
                 string lang_sid     = parser.Token();
                 string lang_rus     = parser.Token();
                 string lang_eng     = parser.Token();
-                string lang_cmds    = parser.Token();;
+                string lang_cmds    = parser.Token();
                 // The first two rows are headers; only rows after them are pushed.
                 --headerSkip;
                 if (headerSkip < 0)
