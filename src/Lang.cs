@@ -37,7 +37,7 @@ namespace LocFromCVS
                 string[] commandsLine = _commands.Split(',');
 
                 bool isFirst = true;
-                foreach (string _value2 in commandsLine)
+                foreach (string command in commandsLine)
                 {
                     if (!isFirst)
                     {
@@ -45,7 +45,7 @@ namespace LocFromCVS
                     }
                     isFirst = false;
 
-                    string token = _value2.Trim();
+                    string token = command.Trim();
                     langFile.data += "\"" + Escape(token) + "\"";
                 }
 
